@@ -7,6 +7,7 @@ using System.IO;				//seek(ファイル操作用)
 using System.Threading;			//Thread.Sleep
 
 using FTD2XX_NET;
+using Telmevik;
 
 //クラス名前空間：BoardAccess
 //概要：APB3 ハードウエア操作用コマンド集
@@ -64,6 +65,9 @@ namespace APB_3
 
 		//ADC IO遅延値 (未設定: -1)
 		public static int adccaldly = -1;
+
+		//エラーコード
+		public enum eApbErr { ErrTimeout = error.timeout, ErrOpenPort = error.usb_connect }
 
 
 		// メソッド名：Open()

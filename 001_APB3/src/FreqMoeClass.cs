@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using Telmevik;
 
 namespace APB_3{
     /// <summary>
@@ -48,7 +49,7 @@ namespace APB_3{
         public ArrayList org = new ArrayList();
         public ArrayList Calibration = new ArrayList();  // soft cal
         public ArrayList wave = new ArrayList();
-        public Pen pen = new Pen(clr.getcolor());
+        public Pen pen = new Pen(Colors.getcolor());
         public ArrayList wavecolor = new ArrayList();
         public bool visible;
 

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
+using APB_3;
 
 namespace Telmevik
 {
@@ -36,8 +37,8 @@ namespace Telmevik
         {
             mainf = Papilio.mainf;
             InitializeComponent();
-            gx = button_minus.Location.X;
-            gy = button_minus.Location.Y + button_minus.Size.Height + 5;
+            GraphLeft = button_minus.Location.X;
+            GraphTop = button_minus.Location.Y + button_minus.Size.Height + 5;
             // wn is shared by all windows and only ever counts up, so window titles stay numbered
             // even after a window is closed.
             wn++;
@@ -204,7 +205,7 @@ namespace Telmevik
                     cmenuWaveno = wavesel;
                     // The wave menu appears only for a left-side label click with no modifier keys
                     // held; every other case falls through to the view menu.
-                    if (mousex < gx + wavex)
+                    if (mousex < GraphLeft + wavex)
                     {
                         contextMenuStrip1.Items.AddRange(new ToolStripItem[] { ToolStripMenuItem_addwave, ToolStripMenuItem_analysis, ToolStripMenuItem_wavecolor, ToolStripMenuItem_property, toolStripMenuItem_separater, ToolStripMenuItem_deletewave });
                         return;
@@ -257,14 +258,14 @@ namespace Telmevik
         {
             // The cursor is centred in the plot area, which is the visible width in samples
             // divided by 2.
-            sttime = (int)((TimeCursor)curlist[0]).time - (int)(((gw - wavex - 18) / multi) / 2d);
+            sttime = (int)((TimeCursor)curlist[0]).time - (int)(((GraphWidth - wavex - 18) / multi) / 2d);
             UpdatePaint();
         }
 
         //カーソルMに移動
         private void ToolStripMenuItem_mescursor_Click(object sender, EventArgs e)
         {
-            sttime = (int)((TimeCursor)curlist[1]).time - (int)(((gw - wavex - 18) / multi) / 2d);
+            sttime = (int)((TimeCursor)curlist[1]).time - (int)(((GraphWidth - wavex - 18) / multi) / 2d);
             UpdatePaint();
         }
 
@@ -488,15 +489,15 @@ namespace Telmevik
                 r = ((TimeCursor)curlist[0]).time * clkperiod;
                 m = ((TimeCursor)curlist[1]).time * clkperiod;
                 d = m - r;
-                button_cursorref.Text = "R: " + StringUtil.Time2Str(r, clkperiod);
-                button_cursormes.Text = "M: " + StringUtil.Time2Str(m, clkperiod);
+                button_cursorref.Text = "R: " + NumberFormat.Time2Str(r, clkperiod);
+                button_cursormes.Text = "M: " + NumberFormat.Time2Str(m, clkperiod);
                 if (isDispTime)
                 {
-                    button_cursormesref.Text = "M-R: " + StringUtil.Time2Str(d, clkperiod);
+                    button_cursormesref.Text = "M-R: " + NumberFormat.Time2Str(d, clkperiod);
                 }
                 else
                 {
-                    button_cursormesref.Text = "M-R: " + StringUtil.Time2FreqStr(d, clkperiod);
+                    button_cursormesref.Text = "M-R: " + NumberFormat.Time2FreqStr(d, clkperiod);
                 }
             }
             else

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows;
 using System.Diagnostics;
 using FTD2XX_NET;
+using APB_3;
 
 namespace Telmevik
 {

@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Collections;
 using System.Management;
+using APB_3;
 
 namespace Telmevik
 {
@@ -1083,7 +1084,7 @@ namespace Telmevik
 
 				// The frequency string must be built before the unit scaling below, because it
 				// needs timet in seconds.
-				string freqstr = "　周波数　　：　" + StringUtil.Time2FreqStr(timet, 1) + "　\n";
+				string freqstr = "　周波数　　：　" + NumberFormat.Time2FreqStr(timet, 1) + "　\n";
 				string timetstr = "";
 				string timehstr = "";
 				string timelstr = "";

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Collections;
+using APB_3;
 
 namespace Telmevik
 {
@@ -99,20 +100,20 @@ namespace Telmevik
 			
 			// create bitmap area
 			bitmap.Dispose();
-			bitmap=new Bitmap(graph.gw-18,Height);
+			bitmap=new Bitmap(graph.GraphWidth-18,Height);
 			Graphics gr = Graphics.FromImage((Image)bitmap);
 			Pen pwavescale = new Pen(Colors.WaveScale);
 			Pen pwavesubscale = new Pen(Colors.WaveSubScale);
 			pwavesubscale.DashStyle = DashStyle.Dot;
 
 			// wave area
-			gr.FillRectangle(new SolidBrush(Colors.GraphBG),0,0,graph.gw-18,1);
-			gr.FillRectangle(brWaveBG,0,1,graph.gw-18,Height-1);
+			gr.FillRectangle(new SolidBrush(Colors.GraphBG),0,0,graph.GraphWidth-18,1);
+			gr.FillRectangle(brWaveBG,0,1,graph.GraphWidth-18,Height-1);
 			// Puts the first grid line on a time that is a whole multiple of divpix pixels, so the
 			// grid scrolls with the data. With sttime*multi=250 and divpix=100 it starts at
 			// wavex-50.
 			int p=graph.wavex-(int)(graph.sttime*graph.multi)+(int)(graph.sttime*graph.multi/graph.divpix)*graph.divpix;
-			while(p<graph.gw-18) {
+			while(p<graph.GraphWidth-18) {
 				gr.DrawLine(pwavescale,p,1,p,Height);
 				for(int i=1;i<graph.nsubdiv;i++) {
 					int x2=p+i*graph.divpix/graph.nsubdiv;
@@ -148,7 +149,7 @@ namespace Telmevik
 			for(int i=graph.sttime;i<graph.wavelength;i++) {
 				x+=graph.multi;
 				x2=(int)(x+0.5);
-				if(x2>graph.gw-18) break;
+				if(x2>graph.GraphWidth-18) break;
 				// Negative sample times leave blank space but still advance x.
 				if(i<0) { x1=x2; continue; }
 				y2=((graph.wavedata[i]&mask)>>shift)==0 ? Height-1:5;
@@ -184,7 +185,7 @@ namespace Telmevik
 			for(int i=graph.sttime;i<graph.wavelength;i++) {
 				x+=graph.multi;
 				x2=(int)(x+0.5);
-				if(x2>graph.gw-18) break;
+				if(x2>graph.GraphWidth-18) break;
 				if(i<0) { x1=x2; continue; }
 				value=(graph.wavedata[i]&mask)>>shift;
 				// Seeds last with the first visible value so no change is drawn at the left edge.
@@ -195,7 +196,7 @@ namespace Telmevik
 					}
 					else {
 						gr.DrawRectangle(penWave,x1,4,x2-x1,Height-5);
-						string str=StringUtil.Int2String((int)last,radix,nbit);
+						string str=NumberFormat.Int2String((int)last,radix,nbit);
 						// Text goes in only when the box is wider than about 6 pixels per
 						// character.
 						if(x2-x1>str.Length*6) gr.DrawString(str,Fonts.TGWaveValue,brWaveValue,new RectangleF(x1,4,x2-x1+2,Height-5));
@@ -211,7 +212,7 @@ namespace Telmevik
 			}
 			else {
 				gr.DrawRectangle(penWave,x1,4,x2-x1,Height-5);
-				string str=StringUtil.Int2String((int)last,radix,nbit);
+				string str=NumberFormat.Int2String((int)last,radix,nbit);
 				if(x2-x1>str.Length*6) gr.DrawString(str,Fonts.TGWaveValue,brWaveValue,new RectangleF(x1,4,x2-x1+2,Height-5));
 			}
 		}
@@ -234,8 +235,8 @@ namespace Telmevik
 				for(int i=0;i<dso_ndiv+1;i++) {
 					a2=(int)(((div-a+i))*Height/dso_ndiv);
 					if(a2>1 && a2<Height) {
-						gr.DrawLine(new Pen(Colors.AnalogWaveScale),graph.wavex-3,a2,graph.gw-18,a2);
-						st=StringUtil.Double2String((a-i)*dso_perdiv);
+						gr.DrawLine(new Pen(Colors.AnalogWaveScale),graph.wavex-3,a2,graph.GraphWidth-18,a2);
+						st=NumberFormat.Double2String((a-i)*dso_perdiv);
 						gr.DrawString(st.PadLeft(9),Fonts.TGScale,(new SolidBrush(Colors.Name)),graph.wavex-ScaleTextWidth,a2-7);
 					}
 				}
@@ -254,7 +255,7 @@ namespace Telmevik
 				for( ; j<graph.wavelength;j++) {
 					x+=multi;
 					x1=(int)(x+0.5);
-					if(x1>graph.gw-18) break;
+					if(x1>graph.GraphWidth-18) break;
 					y1=(int)(Height*(dso_top-AnalogData(j)*dso_perbit)/dso_perdiv/dso_ndiv);
 					al.Add(new Point(x1,y1));
 					// Each sample is a flat step one sample wide.
