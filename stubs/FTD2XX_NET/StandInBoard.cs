@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
+using System.Text;
 
 namespace FTD2XX_NET
 {
@@ -14,6 +15,11 @@ namespace FTD2XX_NET
 
 		private readonly byte[] mem = new byte[0x10000];
 		private readonly List<byte> pending = new List<byte>();
+
+		public StandInBoard()
+		{
+			Encoding.ASCII.GetBytes("StandIn FPGA 1.0").CopyTo(mem, 0);	// signature at 0x0000
+		}
 
 		// Takes bytes as they arrive and returns the answers of the frames they complete:
 		// 0x54 write and 0x5C read (16-bit address and length), 0x44 SPI out and 0x45 SPI answer
