@@ -47,6 +47,7 @@ namespace FTD2XX_NET
 		{
 			mem[adrs] = data;
 			if (adrs == 0x0700 && (data & 1) != 0) Capture();
+			else if (adrs == 0x0304 && (data & 1) != 0) DelayTable();
 			else if (adrs == 0x0800) StartCounter(data);
 			else if (adrs == 0x0F00) serialon = data != 0;
 			else if (adrs >= 0x0F80 && adrs < 0x1000 && serialon) Bootloader(data);
@@ -69,6 +70,17 @@ namespace FTD2XX_NET
 				BitConverter.GetBytes(n).CopyTo(mem, 0x8000 + n * 4);
 			}
 			mem[0x0700] &= 0xFE;
+		}
+
+		// ADC delay table: writing 1 to 0x304 tries the 16 input delays on the ADC's test pattern
+		// and puts the result in 0x304-0x305, bit n set when delay n reads wrong. The ADC's window
+		// is STANDIN_DLYTBL (hex, default F00F: delays 4 to 11 read right).
+		private void DelayTable()
+		{
+			string tbl = Environment.GetEnvironmentVariable("STANDIN_DLYTBL");
+			int t = tbl == null ? 0xF00F : int.Parse(tbl, NumberStyles.HexNumber);
+			mem[0x0304] = (byte)t;
+			mem[0x0305] = (byte)(t >> 8);
 		}
 
 		//---------------------------------------------------------------
