@@ -292,6 +292,8 @@ public class Apb3Tests
 			// 広い方の窓: dly = (開始 << 4) + (幅 << 3)。ボードの遅延レジスタにも入る
 			Assert.True(DelayCal("01C7"));		// OK 3-5 と 9-15
 			Assert.Equal((9 << 4) + (7 << 3), BoardAccess.adccaldly);
+			Assert.True(DelayCal("8101"));		// OK 1-7 と 9-14: 2 つ目の窓の後の NG は 3 つ目ではない
+			Assert.Equal((1 << 4) + (7 << 3), BoardAccess.adccaldly);
 			Assert.True(DelayCal("F00F"));		// OK 4-11 だけ
 			Assert.Equal((4 << 4) + (8 << 3), BoardAccess.adccaldly);
 			Assert.Equal(0x80, Reg(BoardAccess.Fpga.adc1610 + 5, 1));

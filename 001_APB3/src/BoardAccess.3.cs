@@ -63,17 +63,17 @@ namespace APB_3
 				for( int i = 0; i < 16; ++i ){
 					//遅延は0～15
 					if( (tmp&0x1) == 0 ){
+						if( flag == 2 ){
+							mainf.LogPrint("\n CAL ERROR: 遅延 OK 領域が3つ以上ある");
+							return false;
+						}
 						if( maxrun[flag] == 0 ){
 							mindly[flag] = i;
 						}
 						maxrun[flag]++;
 					}
-					else if(maxrun[flag] != 0){
+					else if(flag < 2 && maxrun[flag] != 0){
 						flag++;
-						if( flag == 2 ){
-							mainf.LogPrint("\n CAL ERROR: 遅延 OK 領域が3つ以上ある");
-							return false;
-						}
 					}
 					tmp >>= 1;
 				}
