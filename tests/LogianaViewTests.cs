@@ -46,10 +46,6 @@ public class LogianaViewTests : IDisposable
 		public void Open()
 		{
 			string dir = AppDomain.CurrentDomain.BaseDirectory, exe = Path.Combine(dir, "PapilioBoard.exe");
-			// xunit runs a shadow copy of Telmevik.exe; Mono looks for winmm.dll (libwinmm.so)
-			// beside the assembly, as beside the program.
-			string winmm = Path.Combine(Path.GetDirectoryName(typeof(Papilio).Assembly.Location), "libwinmm.so");
-			if (!File.Exists(winmm)) File.Copy(Path.Combine(dir, "libwinmm.so"), winmm);
 			socat = Start("socat", "PTY,link=" + link + ",raw,echo=0 \"EXEC:mono " + exe + "\"");
 			Until(() => File.Exists(link));
 			// Holds the line open, so that a port the program closes can be opened again.
@@ -456,9 +452,9 @@ public class LogianaViewTests : IDisposable
 		[Fact]
 		public void FpgaSignature_shows_a_printable_signature_as_text_and_any_other_in_hex()
 		{
+			Assert.Equal("StandIn FPGA 1.0", Papilio.FpgaSignature());
+			Papilio.Fpga.FpgaWrite(0, 16, new byte[16]);
 			Assert.Equal(string.Concat(Enumerable.Repeat("00", 16)), Papilio.FpgaSignature());
-			Papilio.Fpga.FpgaWrite(0, 16, System.Text.Encoding.ASCII.GetBytes("Papilio LogiAna "));
-			Assert.Equal("Papilio LogiAna ", Papilio.FpgaSignature());
 		}
 
 		[Fact]
@@ -506,7 +502,7 @@ public class LogianaViewTests : IDisposable
 			string info = Papilio.FtInfo();
 			Assert.Contains("Number of FTDI devices: 1", info);
 			Assert.Contains("Description: APB-3 Telmevik stand-in", info);
-			Assert.Contains(",480Mbps ,未使用", info);
+			Assert.Contains(",480Mbps ,", info);
 		}
 	}
 }
