@@ -403,6 +403,8 @@ public class LogianaViewTests : IDisposable
 		Assert.Equal(35, d1.Height);
 		Assert.Equal(d1.Top + 35, Waves[1].Top);
 		Assert.Equal("D 1", Waves[0].name);
+		// the vertical scroll range follows the rows' new total height
+		Assert.Equal(view.wavey + Waves.Sum(w => w.Height), view.wavey2);
 	}
 
 	[Fact]

@@ -486,6 +486,7 @@ namespace Telmevik
 			{
 				wavewidthdragging = false;
 				this.Cursor = Cursors.Default;
+				WaveRefresh();
 				PaintAll();
 				return;
 			}
