@@ -253,6 +253,7 @@ namespace Telmevik {
 					double nfreq = ((FreqResponseGraphData)CalibrationData[i]).freq;
 					if (lastfreq > nfreq) {	//周波数が戻った時
 						tmpnsweep--;
+						lastfreq = nfreq;
 					}else{
 						lastfreq = nfreq;
 						i++;
