@@ -343,4 +343,38 @@ public class FreqResponseTests
 		Assert.Equal(Argb(Color.Red, Color.Blue), Pens(w.wavecolor));
 		Assert.NotSame(w.pen, w.wavecolor[1]);
 	}
+
+	// Two sweeps of 100, 200 and 300 Hz, data 1 to 3 and then 4 to 6.
+	static T.FreqResponseGraphWave TwoPlain()
+	{
+		T.FreqResponseGraphWave w = new T.FreqResponseGraphWave();
+		for (int k = 0; k < 6; k++) w.Add(100 * (k % 3 + 1), k + 1);
+		return w;
+	}
+
+	[Fact]
+	public void Cursor_SetFreqData_takes_the_newest_sweeps_point_at_or_just_below_freq()
+	{
+		FreqResponseGraphCursor c = new FreqResponseGraphCursor(TwoPlain(), 250.0);
+		c.SetFreqData();
+		Assert.Equal(200, c.freq);
+		Assert.Equal(5, c.data);
+		c.SetFreqData(99.9995);
+		Assert.Equal(100, c.freq);
+		Assert.Equal(4, c.data);
+	}
+
+	// Above every point, below every point, and no wave (the exception is swallowed).
+	[Theory]
+	[InlineData(350, false)]
+	[InlineData(50, false)]
+	[InlineData(150, true)]
+	public void Cursor_SetFreqData_leaves_freq_and_data_without_a_point_on_each_side(double freq, bool nowave)
+	{
+		FreqResponseGraphCursor c = new FreqResponseGraphCursor(nowave ? null : TwoPlain(), freq);
+		c.data = -7;
+		c.SetFreqData();
+		Assert.Equal(freq, c.freq);
+		Assert.Equal(-7, c.data);
+	}
 }
