@@ -52,7 +52,7 @@ namespace APB_3
                 // These saved values are the baseline that SeqMeasure subtracts from.
                 seqcnt = b[1];
                 cnt = 0;
-                for (int i = 10; i > 6; i--)
+                for (int i = 6; i > 2; i--)
                     cnt = (cnt << 8) + b[i];
            }
         }

@@ -107,8 +107,9 @@ namespace FTD2XX_NET
 		}
 
 		// Status in bits 0-1 of 0x800: 1 measuring, 0 a single measurement done, 2 a sequence
-		// sample ready. Single: stop count at 0x803, start count at 0x807. Sequence: sequence
-		// number at 0x801 and its count at 0x803 and 0x807; 0x810-0x81F repeat 0x800-0x80F.
+		// sample ready. Single: stop count at 0x803, start count at 0x807. Sequence: a sample every
+		// 2^mescnt periods, its number at 0x801 and its count at 0x803, the start count at 0x807;
+		// 0x810-0x81F repeat 0x800-0x80F.
 		private void UpdateCounter()
 		{
 			if (!counting) return;
@@ -123,12 +124,12 @@ namespace FTD2XX_NET
 				}
 			}
 			else {
-				mem[0x0800] = (byte)(now < first ? 1 : 2);
+				mem[0x0800] = (byte)(now < first + span ? 1 : 2);
 				if (mem[0x0800] == 2) {
 					long n = (long)((now - first) / span);
 					mem[0x0801] = (byte)n;
 					SetCount(0x0803, first + n * span);
-					SetCount(0x0807, first + n * span);
+					SetCount(0x0807, first);
 				}
 			}
 			Buffer.BlockCopy(mem, 0x0800, mem, 0x0810, 16);
