@@ -46,6 +46,11 @@ public class FreqResponseTests
 		Assert.Equal(new double[] { -1, 100, 200 }, Freqs(w.CalibrationData));
 		Assert.Equal(new double[] { 0, 5, 7 }, Datas(w.CalibrationData));
 		Assert.Equal(new double[] { -5, -4, -6, -5, -3, -5, -5, 0, 0 }, Datas(w.wave));
+
+		// A count above the sweeps present takes the newest one present.
+		w.nsweep++;
+		Within(w.ConvertToCalibration);
+		Assert.Equal(new double[] { -1, 100, 200 }, Freqs(w.CalibrationData));
 	}
 
 	// Three Telmevik sweeps, their pens red, green and blue, data 1, 2 and 3 at 100 and 200 Hz.
@@ -106,8 +111,8 @@ public class FreqResponseTests
 		T.FreqResponseGraphWave w = new T.FreqResponseGraphWave(0, true);
 		Sweep(w, 100, 170, 200, -170, 300, 170);
 		w.ConvertToCalibration();
-		// With one sweep the first point, its start, is left out.
-		Assert.Equal(new double[] { 170, 190, 170 }, Datas(w.CalibrationData));
+		// With one sweep the whole of it, its start included, is the calibration.
+		Assert.Equal(new double[] { 0, 170, 190, 170 }, Datas(w.CalibrationData));
 		Assert.Equal(new double[] { 0, 170, 190, 170 }, Datas(w.org));
 		w.Add(150, 180);
 		Assert.Equal(new double[] { -170, 0, 0, 0, 0 }, Datas(w.wave));
@@ -220,6 +225,11 @@ public class FreqResponseTests
 		Assert.Equal(new double[] { -1, 100, 200 }, Freqs(w.Calibration));
 		Assert.Equal(new double[] { 0, 5, 7 }, Datas(w.Calibration));
 		Assert.Equal(new double[] { -5, -4, -6, -5, -3, -5, -5, 0, 0 }, Datas(w.wave));
+
+		// Counted before the next sweep's data: the newest sweep present is taken.
+		w.IncNsweep();
+		Within(w.ToCalibration);
+		Assert.Equal(new double[] { -1, 100, 200 }, Freqs(w.Calibration));
 	}
 
 	[Fact]
@@ -265,7 +275,7 @@ public class FreqResponseTests
 		A.FreqResponseGraphWave w = new A.FreqResponseGraphWave(0, true);
 		Sweep(w, 100, 170, 200, -170, 300, 170);
 		w.ToCalibration();
-		Assert.Equal(new double[] { 170, 190, 170 }, Datas(w.Calibration));
+		Assert.Equal(new double[] { 0, 170, 190, 170 }, Datas(w.Calibration));
 		Assert.Equal(new double[] { 0, 170, 190, 170 }, Datas(w.org));
 		w.Add(150, 180);
 		Assert.Equal(new double[] { -170, 0, 0, 0, 0 }, Datas(w.wave));

@@ -251,23 +251,24 @@ namespace APB_3{
             Calibration = (ArrayList)(org.Clone());
             if (Calibration.Count == 0)
                 return;
-            int i = 1;
+            int i = 1, start = 0;
             double current_freq = ((FreqResponseGraphData)Calibration[0]).freq;
 
-            // skip to the start of the last sweep
-            for (int n = nsweep; n > 1; ) {
+            // skip to the start of the last sweep (the last one present, if nsweep counts more)
+            for (int n = nsweep; n > 1 && i < Calibration.Count; ) {
                 for (; i < Calibration.Count; i++) {
                     double freq = ((FreqResponseGraphData)Calibration[i]).freq;
                     if (current_freq > freq) {
                         n--;
                         current_freq = freq;
+                        start = i;
                         break;
                     }
                     current_freq = freq;
                 }
             }
             // Only the last sweep is kept as the reference.
-            Calibration.RemoveRange(0, i);
+            Calibration.RemoveRange(0, start);
 
             // phase-delay compensation
             if (isphase) {

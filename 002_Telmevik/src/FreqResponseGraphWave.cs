@@ -242,27 +242,29 @@ namespace Telmevik {
 			// Copies references to the same points, so the phase unwrapping below also changes
 			// entries in org.
 			if (CalibrationData.Count == 0) return;
-			int i = 1;
+			int i = 1, start = 0;
 			double lastfreq = ((FreqResponseGraphData)CalibrationData[0]).freq;
 
 			int tmpnsweep = nsweep;
 			// Skips forward to the start of the newest sweep so that only that sweep becomes the
-			// calibration.
+			// calibration (the newest one present, if nsweep counts more).
 			while(tmpnsweep > 1) {
 				if (i < CalibrationData.Count) {
 					double nfreq = ((FreqResponseGraphData)CalibrationData[i]).freq;
 					if (lastfreq > nfreq) {	//周波数が戻った時
 						tmpnsweep--;
 						lastfreq = nfreq;
+						start = i;
 					}else{
 						lastfreq = nfreq;
 						i++;
 					}
 				}
+				else break;
 			}
 
-			// Everything before index i belongs to older sweeps.
-			CalibrationData.RemoveRange(0,i);
+			// Everything before index start belongs to older sweeps.
+			CalibrationData.RemoveRange(0,start);
 			
 	//位相の場合は値が連続になるようにする
 			if (isphase) {
