@@ -134,8 +134,14 @@ public class Apb3Tests
 			Assert.Equal(config.Skip(head + 0x1000), DfRead(0x1000, n - 0x1000));
 			BoardAccess.DataFlash.DfWrite(0x100, 16, zeros);
 			Assert.Equal(zeros, DfRead(0x100, 16));
+
+			// 書き込み中のフラッシュが次のページまでに空かなければ、書き込みは失敗になる
+			Environment.SetEnvironmentVariable("STANDIN_DF_BUSY_MS", "2000");
+			Assert.False(BoardAccess.DataFlash.DfWriteConfig());
+			Assert.Contains("BusyWait: ERROR Timeout=100ms", Log(form));
 		}
 		finally {
+			Environment.SetEnvironmentVariable("STANDIN_DF_BUSY_MS", null);
 			BoardAccess.Close();
 		}
 	}

@@ -77,7 +77,9 @@ namespace APB_3
 				else{
 					size = rsize > 256 ? 256 : rsize;
 				}
-				DfWrite256( dfadrs, size, buf, offset );
+				if( DfWrite256( dfadrs, size, buf, offset ) != 0 ){
+					return -1;
+				}
 				rsize -= size;
 				dfadrs += size;
 				offset += size;
@@ -122,6 +124,9 @@ namespace APB_3
 		{
 			mainf.LogPrint("\nDf.UnProtectAll");
 			
+			if( !DfBusyWait() ){
+				return;
+			}
 			DfSetWEL();
 			
 			byte[] cmd = new byte[2]{opProtect,0};
@@ -132,6 +137,9 @@ namespace APB_3
 		{
 			mainf.LogPrint("\nDf.ProtectAll");
 			
+			if( !DfBusyWait() ){
+				return;
+			}
 			DfSetWEL();
 			
 			byte[] cmd = new byte[2]{opProtect,0xFF};
@@ -318,7 +326,10 @@ namespace APB_3
 			byte[] buf = new byte[buffsize];
 
 			//WriteOperation
-			DfChipErase();
+			if( DfChipErase() != 0 ){
+				Close();
+				return false;
+			}
 			DfUnProtectAll();
 			while(rsize!= 0){
 				// Copies in blocks of buffsize; DfWrite then splits each block into 256-byte
@@ -326,7 +337,10 @@ namespace APB_3
 				size1 = rsize>=buffsize ? buffsize : rsize ;
 				Buffer.BlockCopy( filebuf, i, buf, 0, size1 );
 
-				DfWrite( dfadrs, size1, buf );
+				if( DfWrite( dfadrs, size1, buf ) != 0 ){
+					Close();
+					return false;
+				}
 				rsize-=size1;
 				i+=size1;
 				offset+=size1;

@@ -158,10 +158,12 @@ namespace FTD2XX_NET
 		}
 
 		//---------------------------------------------------------------
-		// DataFlash: a 4 MiB SPI flash; every byte out gets a byte back.
+		// DataFlash: a 4 MiB SPI flash; every byte out gets a byte back. A program or erase keeps
+		// it busy for STANDIN_DF_BUSY_MS (default 0), and while busy it answers only its status.
 		private readonly byte[] flash = Erased(0x400000);
 		private byte[] spianswer = new byte[0];
 		private bool wel, protect;
+		private double busyuntil;
 
 		private static byte[] Erased(int size)
 		{
@@ -174,12 +176,14 @@ namespace FTD2XX_NET
 		{
 			byte[] a = new byte[o.Length];
 			if (o.Length == 0) return a;
+			bool busy = clock.Elapsed.TotalMilliseconds < busyuntil;
+			if (busy && o[0] != 0x05) return a;
 			int adrs = o.Length >= 4 ? (o[1] << 16 | o[2] << 8 | o[3]) & (flash.Length - 1) : 0;
 			bool writable = wel && !protect;
 			int erase = 0;
 			switch (o[0]) {
 				case 0x06: wel = true; return a;
-				case 0x05: for (int i = 1; i < a.Length; i++) a[i] = (byte)(wel ? 0x02 : 0x00); return a;	// busy bit 0 clear
+				case 0x05: for (int i = 1; i < a.Length; i++) a[i] = (byte)((wel ? 0x02 : 0x00) | (busy ? 0x01 : 0x00)); return a;
 				case 0x01: if (wel && o.Length > 1) protect = o[1] != 0; break;
 				case 0x39: if (wel) protect = false; break;
 				case 0x03: for (int i = 4; i < a.Length; i++) a[i] = flash[(adrs + i - 4) & (flash.Length - 1)]; return a;
@@ -194,6 +198,8 @@ namespace FTD2XX_NET
 				case 0x9F: Buffer.BlockCopy(new byte[] { 0x1F, 0x47, 0x01, 0x00 }, 0, a, 1, Math.Min(4, a.Length - 1)); return a;
 			}
 			for (int i = adrs & -erase; writable && erase != 0 && i < (adrs & -erase) + erase; i++) flash[i] = 0xFF;
+			string ms = Environment.GetEnvironmentVariable("STANDIN_DF_BUSY_MS");
+			if (writable && (o[0] == 0x02 || erase != 0) && ms != null) busyuntil = clock.Elapsed.TotalMilliseconds + int.Parse(ms);
 			wel = false;
 			return a;
 		}
