@@ -120,6 +120,7 @@ namespace APB_3
 			catch (Exception ex)
 			{
 				BoardAccess.mainf.LogPrint("\nApb3.Open: Exception ex="+ex.ToString());
+				Close();
 				return -1;
 			}
 		}
@@ -172,11 +173,11 @@ namespace APB_3
 		      	// A config file at the stored path is used without asking; the dialog appears only
 		      	// when it is missing.
 		      	if (File.Exists(mainf.configpath)) {
-		      		FileStream rconfigfs = new System.IO.FileStream(mainf.configpath, System.IO.FileMode.Open );
-		      		filesize = (int)rconfigfs.Length;
-					mainf.LogPrint("\n" + mainf.configpath + "  size=" + filesize.ToString());
-		      		rconfigfs.Read( filebuf, 0, filesize );
-		      		rconfigfs.Close();
+		      		using (FileStream rconfigfs = new System.IO.FileStream(mainf.configpath, System.IO.FileMode.Open )) {
+			      		filesize = (int)rconfigfs.Length;
+						mainf.LogPrint("\n" + mainf.configpath + "  size=" + filesize.ToString());
+			      		rconfigfs.Read( filebuf, 0, filesize );
+		      		}
 		      		return;
 		      	}
 		      	
@@ -190,11 +191,11 @@ namespace APB_3
 			
 			if( dlg.ShowDialog() == DialogResult.OK ){
 				//選択した、Config File を ReadModeでOpen
-				FileStream rconfigfs = new System.IO.FileStream( dlg.FileName, System.IO.FileMode.Open );
-				filesize = (int)rconfigfs.Length;
-				mainf.LogPrint("\n" + dlg.FileName + "  size=" + filesize.ToString());
-				rconfigfs.Read( filebuf, 0, filesize );
-				rconfigfs.Close();
+				using (FileStream rconfigfs = new System.IO.FileStream( dlg.FileName, System.IO.FileMode.Open )) {
+					filesize = (int)rconfigfs.Length;
+					mainf.LogPrint("\n" + dlg.FileName + "  size=" + filesize.ToString());
+					rconfigfs.Read( filebuf, 0, filesize );
+				}
 			}
 		}
 		
@@ -221,11 +222,11 @@ namespace APB_3
 			
 			if( dlg.ShowDialog() == DialogResult.OK ){
 				//選択したファイルを ReadModeでOpen
-				FileStream rconfigfs = new System.IO.FileStream( dlg.FileName, System.IO.FileMode.Open );
-				filesize = (int)rconfigfs.Length;
-				mainf.LogPrint("\n" + dlg.FileName + "  size=" + filesize.ToString());
-				rconfigfs.Read( filebuf, 0, filesize );
-				rconfigfs.Close();
+				using (FileStream rconfigfs = new System.IO.FileStream( dlg.FileName, System.IO.FileMode.Open )) {
+					filesize = (int)rconfigfs.Length;
+					mainf.LogPrint("\n" + dlg.FileName + "  size=" + filesize.ToString());
+					rconfigfs.Read( filebuf, 0, filesize );
+				}
 			}
 		}
 
