@@ -65,6 +65,7 @@ namespace APB_3
 					if( (tmp&0x1) == 0 ){
 						if( flag == 2 ){
 							mainf.LogPrint("\n CAL ERROR: 遅延 OK 領域が3つ以上ある");
+							AdcRegWrite( 0x14, 0x00 );
 							return false;
 						}
 						if( maxrun[flag] == 0 ){
@@ -94,6 +95,7 @@ namespace APB_3
 				//評価：遅延設定のOK領域が2以下の時
 				if( run < 3 ){
 					mainf.LogPrint("\n CAL ERROR: 遅延 OK の範囲が 2 以下");
+					AdcRegWrite( 0x14, 0x00 );
 					return false;
 				}
 				
