@@ -405,6 +405,36 @@ public class LogianaViewTests : IDisposable
 		Assert.Equal("D 1", Waves[0].name);
 		// the vertical scroll range follows the rows' new total height
 		Assert.Equal(view.wavey + Waves.Sum(w => w.Height), view.wavey2);
+
+		// A name dropped just below the last row goes to the end.
+		Mouse("OnMouseDown", MouseButtons.Left, x, d1.Top + 5);
+		Mouse("OnMouseMove", MouseButtons.Left, x, view.wavey1 + 5);
+		Mouse("OnMouseUp", MouseButtons.Left, x, view.wavey1 + 5);
+		Assert.Equal("D 1", Waves.Last().name);
+	}
+
+	[Fact]
+	public void Analog_trace_starts_at_sample_0_when_the_view_starts_before_it()
+	{
+		TimeGraphWave w = Waves[8];
+		w.penWave.Color = Color.FromArgb(1, 2, 3);
+		view.sttime = -(int)(100 / view.multi);
+		w.Update();
+		int left = Enumerable.Range(0, w.bitmap.Width).First(x =>
+			Enumerable.Range(0, w.bitmap.Height).Any(y => w.bitmap.GetPixel(x, y).ToArgb() == w.penWave.Color.ToArgb()));
+		Assert.Equal(view.wavex + 100, left);
+	}
+
+	// All 32 bits of a sample set: signed and float read it as -1, unsigned as it is, averaged or not.
+	[Theory]
+	[InlineData(18, 1, -1)]
+	[InlineData(18, 2, -1)]
+	[InlineData(17, 2, 4294967295)]
+	public void Analog_value_is_signed_only_for_signed_and_float_at_any_width(int radix, int averaging, double expected)
+	{
+		TimeGraphWave w = new TimeGraphWave(view, 0xFFFFFFFFL, radix) { dso_averaging = averaging };
+		view.wavedata[0] = view.wavedata[1] = 0xFFFFFFFF;
+		Assert.Equal(expected, typeof(TimeGraphWave).GetMethod("AnalogData", Any).Invoke(w, new object[] { 1 }));
 	}
 
 	[Fact]

@@ -511,7 +511,7 @@ namespace Telmevik
 					{
 						// A drop outside every row goes to the end if it is below the last row,
 						// otherwise to the front. Only drops in the name column move a row.
-						wavenoto = mousey > GraphTop+wavey1 ? waven : 0;
+						wavenoto = mousey > wavey1 ? waven : 0;
 					}
 					WaveMove(dragwaveno, wavenoto);
 				}
@@ -572,6 +572,7 @@ namespace Telmevik
 			gr.DrawLine(cursorpen, GraphLeft,   y,   GraphLeft+x, y);
 			gr.DrawLine(cursorpen, GraphLeft+x-1, y-5, GraphLeft+x-1, y+5);
 
+			cursorpen.Dispose();
 			gr.Dispose();
 		}
 
@@ -712,7 +713,7 @@ namespace Telmevik
 			}
 
 			// 波形より下を白くする
-			gr.FillRectangle(new SolidBrush(Colors.GraphBG), GraphLeft, y, GraphWidth-18, GraphHeight);
+			using (SolidBrush brGraphBG = new SolidBrush(Colors.GraphBG)) gr.FillRectangle(brGraphBG, GraphLeft, y, GraphWidth-18, GraphHeight);
 			// wavey1 is the bottom of the drawn rows. Cursor lines and drag hit tests use it, so
 			// the cursors must be drawn after it is set.
 			wavey1 = y;
@@ -1254,6 +1255,7 @@ namespace Telmevik
 
 				// 目盛り/div
 				tsgr.DrawString( graph.subdiv + "/div", Fonts.TGTime, timefontcolor,  (int)10, (int)(h-18));
+				tsgr.Dispose();
 			}
 
 			public void Disp(Graphics gr)

@@ -107,7 +107,7 @@ namespace Telmevik
 			pwavesubscale.DashStyle = DashStyle.Dot;
 
 			// wave area
-			gr.FillRectangle(new SolidBrush(Colors.GraphBG),0,0,graph.GraphWidth-18,1);
+			using(SolidBrush brGraphBG=new SolidBrush(Colors.GraphBG)) gr.FillRectangle(brGraphBG,0,0,graph.GraphWidth-18,1);
 			gr.FillRectangle(brWaveBG,0,1,graph.GraphWidth-18,Height-1);
 			// Puts the first grid line on a time that is a whole multiple of divpix pixels, so the
 			// grid scrolls with the data. With sttime*multi=250 and divpix=100 it starts at
@@ -121,6 +121,8 @@ namespace Telmevik
 				}
 				p+=graph.divpix;
 			}
+			pwavescale.Dispose();
+			pwavesubscale.Dispose();
 			gr.FillRectangle(brNameBG,0,1,graph.wavex,Height-1);
 
 			// name area
@@ -128,9 +130,10 @@ namespace Telmevik
 									
 			// Radix above 16 means an analog or numeric format, drawn as a trace; this check must
 			// come before the nbit test so a one-bit analog signal is not drawn as a digital one.
-			if(radix>16) { UpdateAnalog(gr); return; }
-			if(nbit==1) { UpdateDigital(gr); return; }
+			if(radix>16) { UpdateAnalog(gr); gr.Dispose(); return; }
+			if(nbit==1) { UpdateDigital(gr); gr.Dispose(); return; }
 			UpdateDigitalNbit(gr);
+			gr.Dispose();
 
 		}
 
@@ -250,7 +253,7 @@ namespace Telmevik
 				int j=graph.sttime;
 				// For a negative start, x skips ahead by the empty samples and drawing starts at
 				// sample 0.
-				if(j<0) { x-=multi*-j; j=0; }
+				if(j<0) { x+=multi*-j; j=0; }
 				ArrayList al=new ArrayList();
 				for( ; j<graph.wavelength;j++) {
 					x+=multi;
@@ -282,12 +285,12 @@ namespace Telmevik
 				int sttime=(int)(i-dso_averaging+1);
 				if(sttime<0) sttime=0;
 				double dat=0;
-				// The averaging path always treats the value as two's complement. For nbit=8,
-				// n=256, so 200 becomes -56.
-				double n=1<<nbit;
+				// Signed and float values are two's complement. For nbit=8, n=256, so 200 becomes
+				// -56.
+				double n=1L<<nbit;
 				while(sttime<=i) {
 					dat=(double)((graph.wavedata[sttime]&mask)>>shift);
-					if(dat>=n/2) dat-=n;
+					if((radix==18 || radix==19) && dat>=n/2) dat-=n;
 					a+=dat;
 					sttime++;
 				}
@@ -297,7 +300,7 @@ namespace Telmevik
 			}
 			else if(radix==18 || radix==19) {  // signed or float
 				a=(double)((graph.wavedata[i]&mask)>>shift);
-				double n=1<<nbit;
+				double n=1L<<nbit;
 				if(a>=n/2) a-=n;		
 			}
 			else {
