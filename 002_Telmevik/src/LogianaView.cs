@@ -85,8 +85,8 @@ namespace Telmevik
         {
             mainf.LogPrint("\nLogianaView.button_startstop_Click: measuring=" + measuring.ToString());
             // A second click only clears the flag. The running thread sees this in StartAq and
-            // skips reading the data.
-            if (measuring)
+            // skips reading the data. A click before the board is armed starts no second thread.
+            if (measuring || (Tmeasure != null && Tmeasure.IsAlive))
             {
                 measuring = false;
                 return;
@@ -146,8 +146,12 @@ namespace Telmevik
             }
 
             clkperiod = Definitions.samplingtimetbl[samplingtime];
-            //測定スレッド起動
-            Tmeasure = new Thread(new ThreadStart(tMeasure));
+            //測定スレッド起動。ウィンドウが閉じられて Invoke できなくなったら、デバイスを閉じて終わる
+            Tmeasure = new Thread(delegate()
+            {
+                try { tMeasure(); }
+                catch (InvalidOperationException) { Papilio.Close(); }
+            });
             Tmeasure.IsBackground = true;
             Tmeasure.Start();
         }
@@ -337,22 +341,21 @@ namespace Telmevik
                 0x700,
                 1);
             // measuring becomes true only after the board is armed; a click that arrives earlier
-            // starts a second thread rather than stopping this one.
+            // is ignored.
             measuring = true;
             btnStartText(Definitions.measure, Colors.MeasBtnExec);
             //状態モニタ。
             StartAq();
 
             // The data is read only if the capture ended on its own. A user stop or a failed
-            // status read both leave measuring false? No: a negative status also returns while
-            // measuring is still true, so a read error still leads into ReadData.
+            // status read both leave measuring false.
             if (measuring)
             {
                 //データ読み込み
                 btnStartText(Definitions.reading, Colors.MeasBtnExec);
-                ReadData();
-                //グラフ作成
-                this.Invoke(invtriggerpoint);
+                if (ReadData() == 0)
+                    //グラフ作成
+                    this.Invoke(invtriggerpoint);
             }
             // Every path after a successful Open ends here, so the button is restored and the
             // device is closed.
@@ -374,6 +377,7 @@ namespace Telmevik
                 // A negative value is treated as a read failure and ends polling.
                 if (data < 0)
                 {
+                    measuring = false;
                     return;
                 }
                 // Bit 0 is the armed flag. When it clears, the capture is finished.

@@ -200,11 +200,11 @@ namespace Telmevik
 			
 		    if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
  	     		// The file must fit in filebuf (500000 bytes); a longer one makes Read throw.
- 	     		FileStream fs = new FileStream(ofd.FileName, FileMode.Open);
- 	     		filesize = (int)fs.Length;
-				mainf.LogPrint("\n"+ofd.FileName+"  size="+filesize.ToString());
-	            fs.Read(filebuf, 0, filesize);
-				fs.Close();
+ 	     		using (FileStream fs = new FileStream(ofd.FileName, FileMode.Open)) {
+	 	     		filesize = (int)fs.Length;
+					mainf.LogPrint("\n"+ofd.FileName+"  size="+filesize.ToString());
+		            fs.Read(filebuf, 0, filesize);
+				}
 			}
 		}
 		
