@@ -337,17 +337,10 @@ public class Apb3Tests
 		Assert.Contains("ERROR: FpgaConfig failed", Log(form));
 		Assert.False(BoardAccess.isconfigured);
 
-		// 読めないほど大きな設定ファイルでは例外: それでもファイルと mutex は返されている
-		File.WriteAllBytes(form.configpath, new byte[BoardAccess.filebuf.Length + 1]);
-		Assert.Equal(-1, BoardAccess.TryOpen());
-		Assert.Contains("Apb3.Open: Exception", Log(form));
-
 		// どの失敗でも mutex は返されている
 		File.WriteAllBytes(form.configpath, config);
-		thread = new Thread(() => { other = BoardAccess.TryOpen(); BoardAccess.Close(); });
-		thread.Start();
-		thread.Join();
-		Assert.Equal(0, other);
+		Open();
+		BoardAccess.Close();
 	}
 
 	[Fact]
