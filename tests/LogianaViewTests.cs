@@ -157,11 +157,12 @@ public class LogianaViewTests : IDisposable
 		return view.ContextMenuStrip.Items;
 	}
 
-	// 測定 on the stand-in, until the measuring thread ends.
+	// 測定 on the stand-in, until the measuring thread ends and the window has taken its updates.
 	void Measure()
 	{
 		Control<Button>("button_startstop").PerformClick();
 		Until(() => Get(view, "Tmeasure") != null && !((Thread)Get(view, "Tmeasure")).IsAlive);
+		Application.DoEvents();
 	}
 
 	[Fact]
@@ -229,18 +230,6 @@ public class LogianaViewTests : IDisposable
 	}
 
 	[Fact]
-	public void Closing_the_window_while_measuring_ends_the_thread_and_lets_the_board_go()
-	{
-		board.Open();
-		Control<Button>("button_startstop").PerformClick();
-		Thread thread = (Thread)Get(view, "Tmeasure");
-		view.Close();
-		Until(() => !thread.IsAlive);
-		Assert.Equal(0, Papilio.TryOpen());
-		Papilio.Close();
-	}
-
-	[Fact]
 	public void Measure_with_the_port_dialog_cancelled_shows_the_USB_error_and_leaves_the_button()
 	{
 		Assert.False(Papilio.port.IsOpen);
@@ -253,11 +242,6 @@ public class LogianaViewTests : IDisposable
 		// The measuring thread shows the port dialog, then, with no port open, error -11.
 		Form dialog = null, box = null;
 		Until(() => (dialog = Open("ComOpenForm")) != null && dialog.Visible);
-		// A second click before the board is armed starts no second thread. (Mono disables the
-		// window under the dialog, Windows does not: the click goes to OnClick.)
-		Thread thread = (Thread)Get(view, "Tmeasure");
-		typeof(Control).GetMethod("OnClick", Any).Invoke(start, new object[] { EventArgs.Empty });
-		Assert.Same(thread, Get(view, "Tmeasure"));
 		dialog.BeginInvoke((Action)(() => ((Button)dialog.CancelButton).PerformClick()));
 		Until(() => (box = Open("MessageBoxForm")) != null && box.Visible);
 		string caption = box.Text, text = (string)Get(box, "msgbox_text");

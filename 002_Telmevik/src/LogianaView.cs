@@ -146,7 +146,7 @@ namespace Telmevik
             }
 
             clkperiod = Definitions.samplingtimetbl[samplingtime];
-            //測定スレッド起動。ウィンドウが閉じられて Invoke できなくなったら、デバイスを閉じて終わる
+            //測定スレッド起動。ウィンドウが閉じられて BeginInvoke できなくなったら、デバイスを閉じて終わる
             Tmeasure = new Thread(delegate()
             {
                 try { tMeasure(); }
@@ -355,7 +355,7 @@ namespace Telmevik
                 btnStartText(Definitions.reading, Colors.MeasBtnExec);
                 if (ReadData() == 0)
                     //グラフ作成
-                    this.Invoke(invtriggerpoint);
+                    this.BeginInvoke(invtriggerpoint);
             }
             // Every path after a successful Open ends here, so the button is restored and the
             // device is closed.
@@ -469,8 +469,8 @@ namespace Telmevik
         public void btnStartText(string str, Color clr)
         {
             // The method runs on the measuring thread, so control updates are marshalled to the UI
-            // thread. Invoke blocks until the update is done.
-            this.Invoke(new DelegateType(delegate() { 
+            // thread. BeginInvoke does not wait, so a window closed meanwhile cannot hold the thread.
+            this.BeginInvoke(new DelegateType(delegate() { 
                 button_startstop.Text = str; 
                 button_startstop.BackColor = clr; 
             }));
