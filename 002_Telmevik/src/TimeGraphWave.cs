@@ -130,9 +130,9 @@ namespace Telmevik
 									
 			// Radix above 16 means an analog or numeric format, drawn as a trace; this check must
 			// come before the nbit test so a one-bit analog signal is not drawn as a digital one.
-			if(radix>16) { UpdateAnalog(gr); gr.Dispose(); return; }
-			if(nbit==1) { UpdateDigital(gr); gr.Dispose(); return; }
-			UpdateDigitalNbit(gr);
+			if(radix>16) UpdateAnalog(gr);
+			else if(nbit==1) UpdateDigital(gr);
+			else UpdateDigitalNbit(gr);
 			gr.Dispose();
 
 		}
