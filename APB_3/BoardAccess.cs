@@ -95,14 +95,14 @@ namespace APB_3
 				// the UI thread.
 				if (mutex_apb3.WaitOne(TimeSpan.Zero,false) == false ) {
 					BoardAccess.mainf.LogPrint("\nApb3.TryOpen: ERROR  can't get mutex");
-					return -16;
+					return error.usb_mutex;
 				}
 				
 				// On failure after taking the mutex it is released here so a later Open can retry.
 				if (FtdiChip.FtOpen() != true)
 				{
 					mutex_apb3.ReleaseMutex() ;
-					return -11;
+					return error.usb_connect;
 				}
 				// Configuration and ADC calibration run only on the first open, or after
 				// CloseConnection clears isconfigured.
@@ -110,7 +110,7 @@ namespace APB_3
 					if( DeviceInit() != true ){
 						isconfigured = false;
 						mutex_apb3.ReleaseMutex() ;
-						return -21;
+						return error.fpga_config;
 					}
 				}
 				// On success the mutex stays held until Close is called.
@@ -121,7 +121,7 @@ namespace APB_3
 			{
 				BoardAccess.mainf.LogPrint("\nApb3.Open: Exception ex="+ex.ToString());
 				Close();
-				return -1;
+				return error.err;
 			}
 		}
 		

@@ -163,7 +163,7 @@ namespace APB_3
 				int i;
 				byte[] bytearray = new byte[4];
 				//address write
-				byte[] buff = new byte[5]{0x5C,(byte)fpgaadrs, (byte)(fpgaadrs >> 8), (byte)size,0x00};
+				byte[] buff = new byte[5]{FtdiChip.FtReadCmd,(byte)fpgaadrs, (byte)(fpgaadrs >> 8), (byte)size,0x00};
 				FtdiChip.FtWrite(buff,5);
 				//byte data read
 				if( FtdiChip.FtRead(bytearray,size)==size){
@@ -193,7 +193,7 @@ namespace APB_3
 				try
 				{
 					//address write
-					byte[] buff = new byte[5]{0x5C,(byte)fpgaadrs, (byte)(fpgaadrs >> 8), (byte)size, (byte)(size >> 8)};
+					byte[] buff = new byte[5]{FtdiChip.FtReadCmd,(byte)fpgaadrs, (byte)(fpgaadrs >> 8), (byte)size, (byte)(size >> 8)};
 					FtdiChip.FtWrite(buff,5);
 					int recv=FtdiChip.FtRead(buf,size);
 					return recv == size ? recv : -1;
@@ -228,7 +228,7 @@ namespace APB_3
 				{
 					//address write
 					byte[] buff = new byte[0x107];
-					buff[0] = 0x54;
+					buff[0] = FtdiChip.FtWriteCmd;
 					buff[1] = (byte)fpgaadrs;
 					buff[2] = (byte)(fpgaadrs >> 8);
 					buff[3] = (byte)size;
@@ -264,7 +264,7 @@ namespace APB_3
 				{
 					//address write
 					byte[] buff = new byte[4+1+buffsize];
-					buff[0] = 0x54;
+					buff[0] = FtdiChip.FtWriteCmd;
 					buff[1] = (byte)fpgaadrs;
 					buff[2] = (byte)(fpgaadrs >> 8);
 					buff[3] = (byte)size;

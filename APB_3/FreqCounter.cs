@@ -26,8 +26,8 @@ namespace APB_3
             // Mode word: source from bit 8 up, sequence flag at bit 6, mescnt in the low bits;
             // mescnt above 63 would overlap the flag.
             int mod = (source << 8) + (seq << 6) + mescnt;
-            BoardAccess.Fpga.FpgaWrite(0x801, 2, mod);  // set counter mode
-            BoardAccess.Fpga.FpgaWrite(0x800, 1);       // start counter
+            BoardAccess.Fpga.FpgaWrite(BoardAccess.Fpga.freqdet + 1, 2, mod);  // set counter mode
+            BoardAccess.Fpga.FpgaWrite(BoardAccess.Fpga.freqdet, 1);       // start counter
 
             // in sequence mode read 1st counts
             if (seq == 1)
@@ -36,7 +36,7 @@ namespace APB_3
                 int tm = 100;
                 do
                 {
-                    BoardAccess.Fpga.FpgaRead(0x800, 11, b);
+                    BoardAccess.Fpga.FpgaRead(BoardAccess.Fpga.freqdet, 11, b);
                     // Status value 2 in the low two bits means a sequence sample is ready, while
                     // Measure waits for 0, which marks the end of a single measurement.
                     if ((b[0] & 0x3) == 2)
@@ -81,7 +81,7 @@ namespace APB_3
         // 
         public static void Stop()
         {
-            BoardAccess.Fpga.FpgaWrite(0x800, 0);       // stop counter
+            BoardAccess.Fpga.FpgaWrite(BoardAccess.Fpga.freqdet, 0);       // stop counter
         }
 
         //
@@ -129,7 +129,7 @@ namespace APB_3
             int tm = 40;
             do
             {
-                if (BoardAccess.Fpga.FpgaRead(0x800, 11, b) < 0)
+                if (BoardAccess.Fpga.FpgaRead(BoardAccess.Fpga.freqdet, 11, b) < 0)
                     return (int)BoardAccess.eApbErr.ErrOpenPort;
                 if ((b[0] & 0x3) == 0)
                     break;
@@ -188,7 +188,7 @@ namespace APB_3
             {
                 // read & test end of measurement
                 byte[] b = new byte[32];
-                if (BoardAccess.Fpga.FpgaRead(0x800, 32, b) < 0)
+                if (BoardAccess.Fpga.FpgaRead(BoardAccess.Fpga.freqdet, 32, b) < 0)
                     return (int)BoardAccess.eApbErr.ErrOpenPort;
                 if ((b[0] & 0x3) == 2)
                 {

@@ -150,7 +150,7 @@ namespace APB_3
 				byte[] Rbuf = new byte[3];
 				int ret = Stm32_RxData( Rbuf, size );
 				if( ret <= 0 ){
-					return -5;
+					return error.timeout;
 				}
 				int data = 0;
 				for( int i = 0; i < size; i++ ){
@@ -196,7 +196,7 @@ namespace APB_3
 				int rx = Stm32_RxData();
 				if( rx < 0 ){
 					mainf.LogPrint("\nStm32_WaitAck ERROR TIMOUT");
-					return -5;
+					return error.timeout;
 				}
 				if( rx != ACK ){
 					mainf.LogPrint("\nStm32_WaitAck ERROR RX=" + rx.ToString("X2"));

@@ -67,32 +67,31 @@ namespace APB_3
 		//エラー番号からエラー表示文字列を変換するメソッドです。
 		public static string GetErrorMessage(int errno)
 		{
-			// The cases use literal numbers instead of the constants above, so a renumbered
-			// constant must be changed here too. -5 (timeout), -22 and -23 have no case and give
-			// the undefined-error text. 0 also falls to default.
+			// -5 (timeout), -22 and -23 have no case and give the undefined-error text. 0 also
+			// falls to default.
 			switch (errno)
 			{
-				case  -1: return msg_err;
-				case  -2: return msg_invalid;
-				case  -3: return msg_mes_noexec;
-				case  -4: return msg_mes_interrupt;
+				case err: return msg_err;
+				case invalid: return msg_invalid;
+				case MeasurementNotExecuted: return msg_mes_noexec;
+				case mes_interrupt: return msg_mes_interrupt;
 
-				case -10: return msg_usb_err;
-				case -11: return msg_usb_connect;
-				case -12: return msg_usb_invalid;
-				case -13: return msg_usb_timeout;
-				case -14: return msg_usb_readerr;
-				case -15: return msg_usb_writeerr;
-				case -16: return msg_usb_mutex;
-				case -17: return msg_usb_err;
+				case usb_err: return msg_usb_err;
+				case usb_connect: return msg_usb_connect;
+				case usb_invalid: return msg_usb_invalid;
+				case usb_timeout: return msg_usb_timeout;
+				case usb_readerr: return msg_usb_readerr;
+				case usb_writeerr: return msg_usb_writeerr;
+				case usb_mutex: return msg_usb_mutex;
+				case usb_disconnect: return msg_usb_err;
 
-				case -20: return msg_fpga_err;
-				case -21: return msg_fpga_config;
+				case fpga_err: return msg_fpga_err;
+				case fpga_config: return msg_fpga_config;
 
-				case -30: return msg_df_err;
-				case -31: return msg_dfwrite_err;
+				case df_err: return msg_df_err;
+				case df_write: return msg_dfwrite_err;
 
-				case -40: return msg_op_err;
+				case op_err: return msg_op_err;
 
 				// Unlike the other messages, this one has no trailing newline.
 				default: return "E:未定義エラー";
@@ -118,47 +117,47 @@ namespace APB_3
 			{
 				// The text here and in the other cases uses "\r\r", not "\r\n", as the paragraph
 				// break.
-				case -5: title = "タイムアウト";
+				case timeout: title = "タイムアウト";
 					s = "測定がタイムアウトしました。\r\r" +
 						"信号との接続を確認してください。";
 					return (MessageBox.Show(s, title, MessageBoxButtons.OK, MessageBoxIcon.Warning) == DialogResult.Yes);
 
-				case -3: title = "実行エラー";
+				case MeasurementNotExecuted: title = "実行エラー";
 					// The text is about start and stop frequencies, while the code name is
 					// MeasurementNotExecuted.
 					s = "start 周波数は stop 周波数より低くないといけません。\r\r" +
 						"start 周波数もしくは stop 周波数を修正してください。";
 					return (MessageBox.Show(s, title, MessageBoxButtons.OK, MessageBoxIcon.Warning) == DialogResult.Yes);
 
-				case -4: title = "測定中断";
+				case mes_interrupt: title = "測定中断";
 					s = "現在、測定中ですが中断しますか？";
 					return (MessageBox.Show(s, title, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes);
 				
-				case -17: title = "通信エラー";
+				case usb_disconnect: title = "通信エラー";
 					s = "APB-3 基板との通信でエラーがおきました。\r\r" +
 						"PCとの USB 接続や APB-3 基板の電源を確認してください。";
 					return (MessageBox.Show(s, title, MessageBoxButtons.OK, MessageBoxIcon.Warning) == DialogResult.Yes);
 				
-				case -11: title = "USBエラー";
+				case usb_connect: title = "USBエラー";
 					s = "USB 接続でエラーがおきました。\r\r" +
 						"PCとの USB 接続や APB-3 基板の電源を確認してください。";
 					return (MessageBox.Show(s, title, MessageBoxButtons.OK, MessageBoxIcon.Warning) == DialogResult.Yes);
 
-				case -16: title = "新たな測定実行エラー";
+				case usb_mutex: title = "新たな測定実行エラー";
 					s = "他の測定を実行中のため新たな測定を開始できません。\r\r" +
 						"他のウィンドウでの測定を終了してから再度実行してください。";
 					return (MessageBox.Show(s, title, MessageBoxButtons.OK, MessageBoxIcon.Warning) == DialogResult.Yes);
 
-				case -31: title = "データフラッシュ書き込みエラー";
+				case df_write: title = "データフラッシュ書き込みエラー";
 					s = "データフラッシュへの書き込みでエラーがおきました。\r\r" +
 						"USB 接続、電源などを確認の上、再度実行してください。";
 					return (MessageBox.Show(s, title, MessageBoxButtons.OK, MessageBoxIcon.Warning) == DialogResult.Yes);
 				// The empty title is allowed; MessageBox shows the dialog with no caption.
-				case -40: title = "";
+				case op_err: title = "";
 					s = "現在測定中のためこの操作はできません。";
 					return (MessageBox.Show(s, title, MessageBoxButtons.OK, MessageBoxIcon.Warning) == DialogResult.Yes);
 
-				case -21: title = "ＦＰＧＡエラー";
+				case fpga_config: title = "ＦＰＧＡエラー";
 					s = "ＦＰＧＡのコンフィグでエラーが起きました。\r\r" +
 						"USB 接続、電源などを確認の上、再度実行してください。";
 					return (MessageBox.Show(s, title, MessageBoxButtons.OK, MessageBoxIcon.Warning) == DialogResult.Yes);

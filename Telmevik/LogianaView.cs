@@ -315,30 +315,30 @@ namespace Telmevik
             }
             //測定条件設定
             Papilio.Fpga.FpgaWrite(
-                0x500,
+                Papilio.Fpga.logiana,
                 inputsel << 4 | samplingwidth << 2 | triggermode
             );
             Papilio.Fpga.FpgaWrite(
-                0x501,
+                Papilio.Fpga.logiana + 1,
                 aq << 6 | aqdbl << 5 | Definitions.clkseltbl[samplingtime]
             );
 
             Papilio.Fpga.FpgaWrite(
-                0x502,
+                Papilio.Fpga.logiana + 2,
                 4,
                 triggermask);
             
             Papilio.Fpga.FpgaWrite(
-                0x506,
+                Papilio.Fpga.logiana + 6,
                 4,
                 triggermatch);
 
             Papilio.Fpga.FpgaWrite(
-                0x701,
+                Papilio.Fpga.memcontrol + 1,
                 triggerpos << 1 | samplingmode);
 
             Papilio.Fpga.FpgaWrite(
-                0x700,
+                Papilio.Fpga.memcontrol,
                 1);
             // measuring becomes true only after the board is armed; a click that arrives earlier
             // is ignored.
@@ -373,7 +373,7 @@ namespace Telmevik
             {
                 data = 0;
                 data = Papilio.Fpga.FpgaRead(
-                    0x700);
+                    Papilio.Fpga.memcontrol);
                 // A negative value is treated as a read failure and ends polling.
                 if (data < 0)
                 {
@@ -417,18 +417,18 @@ namespace Telmevik
 
             //データリード
             rp = Papilio.Fpga.FpgaRead(
-                0x701,
+                Papilio.Fpga.memcontrol + 1,
                 2
             );
             //受信
             if (Papilio.Fpga.FpgaRead(
-                0x8000,
+                Papilio.Fpga.memory,
                 Papilio.buffsize,
                 buff) != Papilio.buffsize)
             {
-                error.ErrorMessageBox(-14);
+                error.ErrorMessageBox(error.usb_readerr);
                 mainf.LogPrint("\nLogianaView.ReadData: USB Read Error");
-                return -14;
+                return error.usb_readerr;
             }
             uint data;
             for (int i = 0; i < Papilio.buffsize / 4; rp++, i++)

@@ -63,19 +63,19 @@ namespace Telmevik
 				if(!port.IsOpen) {
 					ComOpenForm form = new ComOpenForm();
 					form.ShowDialog();
-					if(!port.IsOpen) return -11;
+					if(!port.IsOpen) return error.usb_connect;
 				}
 				// Non-blocking: a second open while the board is in use fails with -16 and does
 				// not wait.
 				if(!mutex_papilio.WaitOne(TimeSpan.Zero,false)) {
 					mainf.LogPrint("\nPapilio.TryOpen: ERROR  can't get mutex");
-					return -16;
+					return error.usb_mutex;
 				}
 				return 0;
 			}
 			catch(Exception ex) {
 				mainf.LogPrint("\nPapilio.TryOpen: Exception ex="+ex.ToString());
-				return -1;
+				return error.err;
 			}
 		}
 		// Close
@@ -136,7 +136,7 @@ namespace Telmevik
 							// A timeout closes the port, so the next TryOpen shows the port dialog
 							// again.
 							CloseConnection();
-							return -5;
+							return error.timeout;
 						}
 					}
 					Thread.Sleep(1);
@@ -214,7 +214,7 @@ namespace Telmevik
 			
 			// シグネチュア読み
 			// [5c][00][00][10][00]   5c 読み 0000 16ﾊﾞｲﾄ
-			Papilio.Fpga.FpgaRead(0,16,Buf);
+			Papilio.Fpga.FpgaRead(Fpga.signature,16,Buf);
 			if( Buf[0]>=32 && Buf[0]<=127) {  // キャラクタ表示可能ならforegroundに文字
 				return System.Text.Encoding.ASCII.GetString(Buf);
 			}
@@ -229,18 +229,18 @@ namespace Telmevik
 		public static void SetDds0Frequency(double freq) {
 			// Tuning word = freq/clock*2^32, rounded. For 1 MHz at 100 MHz that is 42949673.
 			int i=(int)(freq/clockfreq*Math.Pow(2,32)+0.5);
-			Fpga.FpgaWrite(0x100,4,i);
+			Fpga.FpgaWrite(Fpga.dds0,4,i);
 		}
 		public static void SetDds0Frequency(int f) {
-			Fpga.FpgaWrite(0x0100,4,f);
+			Fpga.FpgaWrite(Fpga.dds0,4,f);
 		}
 		// DDS1
 		public static void SetDds1Frequency(double freq) {
 			int i=(int)(freq/clockfreq*Math.Pow(2,32)+0.5);
-			Fpga.FpgaWrite(0x0108,4,i);
+			Fpga.FpgaWrite(Fpga.dds1,4,i);
 		}
 		public static void SetDds1Frequency(int f) {
-			Fpga.FpgaWrite(0x0108,4,f);
+			Fpga.FpgaWrite(Fpga.dds1,4,f);
 		}
 		// DDS2
 		public static void SetDds2Frequency(double freq) { // wave sin
@@ -248,8 +248,8 @@ namespace Telmevik
 		}
 		public static void SetDds2Frequency(double freq, int wave) {
 			int i=(int)(freq/ddsdeltaf+0.5);
-			Fpga.FpgaWrite(0x0110,4,i);
-			Fpga.FpgaWrite(0x0114,1,wave);
+			Fpga.FpgaWrite(Fpga.dds2,4,i);
+			Fpga.FpgaWrite(Fpga.dds2+4,1,wave);
 		}
 		// DDS3
 		public static void SetDds3Frequency(double freq) { // wave sin phase 0
@@ -260,29 +260,29 @@ namespace Telmevik
 		}
 		public static void SetDds3Frequency(double freq, int wave, double phase) {
 			int f=(int)(freq/ddsdeltaf+0.5);
-			Fpga.FpgaWrite(0x0118,4,f);
-			Fpga.FpgaWrite(0x011c,1,wave);
+			Fpga.FpgaWrite(Fpga.dds3,4,f);
+			Fpga.FpgaWrite(Fpga.dds3+4,1,wave);
 			// 180 degrees maps to 2^15, so the full 360 degrees spans the 16-bit register.
 			int p=(int)(phase/180*Math.Pow(2,15));
-			Fpga.FpgaWrite(0x011d,2,p);
+			Fpga.FpgaWrite(Fpga.dds3+5,2,p);
 		}
 		// DDS setting
 		public static void dds_setting(int n, int setting) {
 			int adr=0;
 			switch(n) {
-				case 1: adr=0x010c; break;
-				case 2:	adr=0x0114; break;
-				case 3:	adr=0x011c; break;
+				case 1: adr=Fpga.dds1+4; break;
+				case 2:	adr=Fpga.dds2+4; break;
+				case 3:	adr=Fpga.dds3+4; break;
 				default: return;
 			}
 			Papilio.Fpga.FpgaWrite(adr, 4, setting);
 		}
 		
 		public static void MemwriteStart() {
-			Papilio.Fpga.FpgaWrite(0x0700,1);
+			Papilio.Fpga.FpgaWrite(Fpga.memcontrol,1);
 		}
 		public static int MemwriteStatus() {
-			int i=Papilio.Fpga.FpgaRead(0x0700, 1);
+			int i=Papilio.Fpga.FpgaRead(Fpga.memcontrol, 1);
 			return i;
 		}
 
@@ -292,7 +292,7 @@ namespace Telmevik
 		public static void MemwriteSetting(int sel, int endcount, int runmode) {
 			// Packs the fields into one byte: sel from bit 3, endcount at bits 1-2, runmode at bit
 			// 0.
-			Papilio.Fpga.FpgaWrite(0x0701, (sel<<3)+(endcount<<1)+runmode);
+			Papilio.Fpga.FpgaWrite(Fpga.memcontrol+1, (sel<<3)+(endcount<<1)+runmode);
 		}
 
 		public static int MemoryRead(byte[] RBuf) {
@@ -305,7 +305,7 @@ namespace Telmevik
 		
 		public static int MemoryReadready(byte[] RBuf) {
 			while(true) {
-				int status=Papilio.Fpga.FpgaRead(0x0700, 1);
+				int status=Papilio.Fpga.FpgaRead(Fpga.memcontrol, 1);
 				if(status<0) return -1;
 				// Waits until bit 0 of the status clears, then reads the buffer; there is no
 				// timeout here apart from a read error.
@@ -316,10 +316,10 @@ namespace Telmevik
 		}
 		
 		public static void CICWrite(int WData) {
-			Papilio.Fpga.FpgaWrite(0x0200,WData);
+			Papilio.Fpga.FpgaWrite(Fpga.cic,WData);
 		}
 		public static void CICWrite(int WBytes, int WData) {
-			Papilio.Fpga.FpgaWrite(0x0200,WBytes,WData);
+			Papilio.Fpga.FpgaWrite(Fpga.cic,WBytes,WData);
 		}
     }
 }
