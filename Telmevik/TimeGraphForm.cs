@@ -563,14 +563,14 @@ namespace Telmevik
 			}
 		}
 
-		private void showWavePosCursor(int x, int y)
+		private void showWavePosCursor(int width, int y)
 		{
 			Graphics gr = this.CreateGraphics();
 
 			Pen cursorpen = new Pen(Colors.WavePosDrag, 2);
 			gr.DrawLine(cursorpen, GraphLeft+1, y-5, GraphLeft+1, y+5);
-			gr.DrawLine(cursorpen, GraphLeft,   y,   GraphLeft+x, y);
-			gr.DrawLine(cursorpen, GraphLeft+x-1, y-5, GraphLeft+x-1, y+5);
+			gr.DrawLine(cursorpen, GraphLeft,   y,   GraphLeft+width, y);
+			gr.DrawLine(cursorpen, GraphLeft+width-1, y-5, GraphLeft+width-1, y+5);
 
 			cursorpen.Dispose();
 			gr.Dispose();
@@ -579,7 +579,6 @@ namespace Telmevik
 		// DSOのドラッグ表示
 		private void dispDsoPosDragging()
 		{
-			int mousey = this.mousey;
 			if (mousey != dragmousey)
 			{
 				int changey = mousey - dragmousey;
@@ -595,28 +594,28 @@ namespace Telmevik
 
 		private void dispWaveWidthDragging()
 		{
-			int wavey = dragwave.Top;
+			int wavetop = dragwave.Top;
 
-			int x = mousey - wavey;
+			int dragheight = mousey - wavetop;
 			// Height snaps to steps: even values below 20, multiples of 5 below 50, and multiples
 			// of 16 above that. Example: 37 becomes 35 and 70 becomes 64.
-			int y = (x < 20) ? x/2*2 : (x < 50) ? x/5*5 : x/16*16;
+			int height = (dragheight < 20) ? dragheight/2*2 : (dragheight < 50) ? dragheight/5*5 : dragheight/16*16;
 
 			if (dragwave.radix >= 17)
 			{
-				if (y < 32) y = 32;
-				if (y > 1000) y = 1000;
+				if (height < 32) height = 32;
+				if (height > 1000) height = 1000;
 			}
 			else
 			{
-				if (y < 12) y = 12;
-				if (y > 256) y = 256;
+				if (height < 12) height = 12;
+				if (height > 256) height = 256;
 			}
 
 			// カーソルの形の変更
-			if (dragwave.Height != y)
+			if (dragwave.Height != height)
 			{
-				dragwave.Height = y;
+				dragwave.Height = height;
 				dragwave.Update();
 				PaintAll();
 			}
@@ -1060,11 +1059,9 @@ namespace Telmevik
 			double htime = 0;
 			double ltime = 0;
 			{
-				double times = 0;
-				double timee = 0;
 				double timet = 0;
 				double timed = 0;
-				string timeunit = "";
+				string unit = "";
 
 				if (ncounth > 0)
 				{
@@ -1099,26 +1096,26 @@ namespace Telmevik
 					timet *= 1000000000;
 					htime *= 1000000000;
 					ltime *= 1000000000;
-					timeunit = "ns";
+					unit = "ns";
 				}
 				else if (clkperiod < 0.001)
 				{
 					timet *= 1000000;
 					htime *= 1000000;
 					ltime *= 1000000;
-					timeunit = "us";
+					unit = "us";
 				}
 				else
 				{
 					timet *= 1000;
 					htime *= 1000;
 					ltime *= 1000;
-					timeunit = "ms";
+					unit = "ms";
 				}
 
-				timetstr = "　周期　　　　：　" + timet.ToString("# ##0.##") + " " + timeunit + "　\n";
-				timehstr = "　Ｈパルス幅　：　" + htime.ToString("# ##0.##") + " " + timeunit + "　\n";
-				timelstr = "　Ｌパルス幅　：　" + ltime.ToString("# ##0.##") + " " + timeunit + "　\n";
+				timetstr = "　周期　　　　：　" + timet.ToString("# ##0.##") + " " + unit + "　\n";
+				timehstr = "　Ｈパルス幅　：　" + htime.ToString("# ##0.##") + " " + unit + "　\n";
+				timelstr = "　Ｌパルス幅　：　" + ltime.ToString("# ##0.##") + " " + unit + "　\n";
 				timedstr = "　Ｄｕｔｙ　　　 ：　" + timed.ToString("####0") + " %　\n";
 				
 				MessageBox.Show(freqstr + timetstr + timehstr
@@ -1254,7 +1251,7 @@ namespace Telmevik
 				}
 
 				// 目盛り/div
-				tsgr.DrawString( graph.subdiv + "/div", Fonts.TGTime, timefontcolor,  (int)10, (int)(h-18));
+				tsgr.DrawString( graph.subdiv + "/div", Fonts.TGTime, timefontcolor,  10, h-18);
 				tsgr.Dispose();
 			}
 

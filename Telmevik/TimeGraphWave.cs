@@ -101,7 +101,7 @@ namespace Telmevik
 			// create bitmap area
 			bitmap.Dispose();
 			bitmap=new Bitmap(graph.GraphWidth-18,Height);
-			Graphics gr = Graphics.FromImage((Image)bitmap);
+			Graphics gr = Graphics.FromImage(bitmap);
 			Pen pwavescale = new Pen(Colors.WaveScale);
 			Pen pwavesubscale = new Pen(Colors.WaveSubScale);
 			pwavesubscale.DashStyle = DashStyle.Dot;
@@ -140,7 +140,6 @@ namespace Telmevik
 		// Draw Digital Signal
 		void UpdateDigital(Graphics gr)
 		{
-			int multi=(int)graph.multi;
 			int x1=graph.wavex;
 			int x2=x1;
 			int y1=Height-1;
@@ -148,7 +147,7 @@ namespace Telmevik
 			double x;
 			ArrayList al=new ArrayList();
 			// Starts one sample step left of wavex so the first increment lands on wavex.
-			x=(double)(x2-graph.multi);
+			x=x2-graph.multi;
 			for(int i=graph.sttime;i<graph.wavelength;i++) {
 				x+=graph.multi;
 				x2=(int)(x+0.5);
@@ -177,14 +176,13 @@ namespace Telmevik
 		// Draw Digital N-bit signal
 		void UpdateDigitalNbit(Graphics gr)
 		{
-			int multi=(int)graph.multi;
 			int x1=graph.wavex;
 			int x2=x1;
 			int y1=Height-1;
 			double x;
 			long last=0;
 			long value=0;
-			x=(double)(x2-graph.multi);
+			x=x2-graph.multi;
 			for(int i=graph.sttime;i<graph.wavelength;i++) {
 				x+=graph.multi;
 				x2=(int)(x+0.5);
@@ -230,17 +228,17 @@ namespace Telmevik
 
 				// draw y scale
 				double div=(dso_top/dso_perdiv);
-				int a,a2;
+				int topdiv,gridy;
 				// Whole number of divisions above zero; the 1e-6 keeps values like 3.9999999 from
 				// rounding down to 3.
-				a=(int)(div+1e-6);
+				topdiv=(int)(div+1e-6);
 				string st;
 				for(int i=0;i<dso_ndiv+1;i++) {
-					a2=(int)(((div-a+i))*Height/dso_ndiv);
-					if(a2>1 && a2<Height) {
-						gr.DrawLine(new Pen(Colors.AnalogWaveScale),graph.wavex-3,a2,graph.GraphWidth-18,a2);
-						st=NumberFormat.Double2String((a-i)*dso_perdiv);
-						gr.DrawString(st.PadLeft(9),Fonts.TGScale,(new SolidBrush(Colors.Name)),graph.wavex-ScaleTextWidth,a2-7);
+					gridy=(int)(((div-topdiv+i))*Height/dso_ndiv);
+					if(gridy>1 && gridy<Height) {
+						gr.DrawLine(new Pen(Colors.AnalogWaveScale),graph.wavex-3,gridy,graph.GraphWidth-18,gridy);
+						st=NumberFormat.Double2String((topdiv-i)*dso_perdiv);
+						gr.DrawString(st.PadLeft(9),Fonts.TGScale,(new SolidBrush(Colors.Name)),graph.wavex-ScaleTextWidth,gridy-7);
 					}
 				}
 
@@ -249,7 +247,7 @@ namespace Telmevik
 				int x1=graph.wavex;
 				int y1=Height-4;
 				double x;
-				x=(double)(x1-multi);
+				x=x1-multi;
 				int j=graph.sttime;
 				// For a negative start, x skips ahead by the empty samples and drawing starts at
 				// sample 0.
@@ -282,29 +280,29 @@ namespace Telmevik
 			else if(i>=graph.wavelength) i=graph.wavelength-1;
 			double a=0;
 			if(dso_averaging>1) {
-				int sttime=(int)(i-dso_averaging+1);
-				if(sttime<0) sttime=0;
+				int j=i-dso_averaging+1;
+				if(j<0) j=0;
 				double dat=0;
 				// Signed and float values are two's complement. For nbit=8, n=256, so 200 becomes
 				// -56.
 				double n=1L<<nbit;
-				while(sttime<=i) {
-					dat=(double)((graph.wavedata[sttime]&mask)>>shift);
+				while(j<=i) {
+					dat=(graph.wavedata[j]&mask)>>shift;
 					if((radix==18 || radix==19) && dat>=n/2) dat-=n;
 					a+=dat;
-					sttime++;
+					j++;
 				}
 				// Near the start fewer than dso_averaging samples exist, so it divides by the
 				// count actually summed.
 				a/=Math.Min(i+1,dso_averaging);
 			}
 			else if(radix==18 || radix==19) {  // signed or float
-				a=(double)((graph.wavedata[i]&mask)>>shift);
+				a=(graph.wavedata[i]&mask)>>shift;
 				double n=1L<<nbit;
 				if(a>=n/2) a-=n;		
 			}
 			else {
-				a=(double)((graph.wavedata[i]&mask)>>shift);
+				a=(graph.wavedata[i]&mask)>>shift;
 			}
 			return a;
 		}
@@ -342,9 +340,9 @@ namespace Telmevik
 		{
 			// Keeps the centre value fixed. With top=128, ndiv=8 and perdiv going from 32 to 16,
 			// the centre stays at 0 and top becomes 64.
-			double top=dso_top-dso_ndiv*dso_perdiv/2;
+			double centre=dso_top-dso_ndiv*dso_perdiv/2;
 			dso_perdiv=perdiv;
-			dso_top=top+dso_ndiv*dso_perdiv/2;
+			dso_top=centre+dso_ndiv*dso_perdiv/2;
 		}
 
 
