@@ -86,8 +86,8 @@ namespace Telmevik
             this.d27ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.d28ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.d29ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.d30ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.d31ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.d31ToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
             this.ToolStripMenuItem_analysis = new System.Windows.Forms.ToolStripMenuItem();
             this.ToolStripMenuItem_freqc = new System.Windows.Forms.ToolStripMenuItem();
             this.ToolStripMenuItem_wavecolor = new System.Windows.Forms.ToolStripMenuItem();
@@ -327,8 +327,8 @@ namespace Telmevik
             this.d27ToolStripMenuItem,
             this.d28ToolStripMenuItem,
             this.d29ToolStripMenuItem,
-            this.d31ToolStripMenuItem,
-            this.d31ToolStripMenuItem1});
+            this.d30ToolStripMenuItem,
+            this.d31ToolStripMenuItem});
             this.ToolStripMenuItem_addwave.Name = "ToolStripMenuItem_addwave";
             resources.ApplyResources(this.ToolStripMenuItem_addwave, "ToolStripMenuItem_addwave");
             // 
@@ -512,17 +512,17 @@ namespace Telmevik
             resources.ApplyResources(this.d29ToolStripMenuItem, "d29ToolStripMenuItem");
             this.d29ToolStripMenuItem.Click += new System.EventHandler(this.ToolStripMenuItem_addwave_Click);
             // 
+            // d30ToolStripMenuItem
+            // 
+            this.d30ToolStripMenuItem.Name = "d30ToolStripMenuItem";
+            resources.ApplyResources(this.d30ToolStripMenuItem, "d30ToolStripMenuItem");
+            this.d30ToolStripMenuItem.Click += new System.EventHandler(this.ToolStripMenuItem_addwave_Click);
+            // 
             // d31ToolStripMenuItem
             // 
             this.d31ToolStripMenuItem.Name = "d31ToolStripMenuItem";
             resources.ApplyResources(this.d31ToolStripMenuItem, "d31ToolStripMenuItem");
             this.d31ToolStripMenuItem.Click += new System.EventHandler(this.ToolStripMenuItem_addwave_Click);
-            // 
-            // d31ToolStripMenuItem1
-            // 
-            this.d31ToolStripMenuItem1.Name = "d31ToolStripMenuItem1";
-            resources.ApplyResources(this.d31ToolStripMenuItem1, "d31ToolStripMenuItem1");
-            this.d31ToolStripMenuItem1.Click += new System.EventHandler(this.ToolStripMenuItem_addwave_Click);
             // 
             // ToolStripMenuItem_analysis
             // 
@@ -710,7 +710,7 @@ namespace Telmevik
         private System.Windows.Forms.ToolStripMenuItem d27ToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem d28ToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem d29ToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem d30ToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem d31ToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem d31ToolStripMenuItem1;
     }
 }
