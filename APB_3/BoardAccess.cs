@@ -76,9 +76,9 @@ namespace APB_3
 		{
 			// Negative codes from TryOpen are passed to the error dialog; 0 means the board is
 			// open and configured.
-			int rxData = TryOpen();
-			if( rxData < 0 ){
-				error.ErrorMessageBox( rxData );
+			int ret = TryOpen();
+			if( ret < 0 ){
+				error.ErrorMessageBox( ret );
 				return false;
 			}
 			return true;
@@ -504,7 +504,7 @@ namespace APB_3
 			int fracnum = (int)(((fo - intnum*ADF4351_XTAL) * modulus / ADF4351_XTAL) + 0.5);
 			int auxen = auxpwr < 0 ? 0 : 1;		//AUX出力 ON/OFF
 			auxpwr = auxpwr >= 0 ? auxpwr : 0;
-			int f0 = 0, f1 = 0, f2 = 0, f3 = 0, f4 = 0, f5 = 0;
+			int f0, f1, f2, f3, f4, f5;
 
 			//Register 0
 			f0 = 0;

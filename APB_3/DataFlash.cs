@@ -290,8 +290,7 @@ namespace APB_3
 			
 			FtdiChip.FtWrite( Wbuf, 3 );
 			
-			int readbytes=FtdiChip.FtRead( buf, size );
-			return readbytes;
+			return FtdiChip.FtRead( buf, size );
 		}
 
 		//configファイルを読み込んでDataflashに書き込む
@@ -318,10 +317,9 @@ namespace APB_3
 				return false;
 			}
 
-			int size1, rsize, offset, dfadrs;
+			int size1, rsize, dfadrs;
 			//basicパラメータを設定
 			rsize= filesize - i;
-			offset=0;
 			dfadrs=0;
 			byte[] buf = new byte[buffsize];
 
@@ -343,7 +341,6 @@ namespace APB_3
 				}
 				rsize-=size1;
 				i+=size1;
-				offset+=size1;
 				dfadrs+=size1;
 				
 			}

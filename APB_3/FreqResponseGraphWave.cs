@@ -98,7 +98,7 @@ namespace APB_3{
         /// <param name="freq">量</param>
         /// <param name="data">データ</param>
         private void Hosei(double freq, double data) {
-            double z = data;
+            double z;
             double x1 = -1, m1 = 0;
             double x2 = -1, m2 = 0;
             foreach (FreqResponseGraphData freqGraph in Calibration) {
@@ -245,7 +245,6 @@ namespace APB_3{
         }
 
         public void ToCalibration() {
-            Calibration = new ArrayList();
             // Shallow clone, so the points are shared with org and the phase unwrapping below also
             // changes the data in org.
             Calibration = (ArrayList)(org.Clone());

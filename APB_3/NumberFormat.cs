@@ -58,8 +58,7 @@ namespace APB_3
 
 			try
 			{
-				double d = Convert.ToDouble(s);
-				return d;
+				return Convert.ToDouble(s);
 			}
 			catch
 			{
@@ -404,7 +403,7 @@ namespace APB_3
 		{
 			// ElapsedTicks are converted with Stopwatch.Frequency, not TimeSpan ticks, because the
 			// two differ on high-resolution timers.
-			return ((double)sw.ElapsedTicks / (double)Stopwatch.Frequency * 1000).ToString("#0.0") + "msec";
+			return ((double)sw.ElapsedTicks / Stopwatch.Frequency * 1000).ToString("#0.0") + "msec";
 		}
 	}
 }

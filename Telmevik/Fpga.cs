@@ -41,9 +41,9 @@ namespace Telmevik
 				// Bytes come little-endian; buf[0] is the least significant.
 				for (int i = size - 1; i >= 0; i--) {
 					data <<= 8;
-					data += (int)buf[i];
+					data += buf[i];
 				}
-				return (int)data;
+				return data;
 			}
 			// Papilio read
 			public static int FpgaRead(int fpgaadrs, int size, byte[] buf) {

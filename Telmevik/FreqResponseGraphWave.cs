@@ -70,7 +70,7 @@ namespace Telmevik {
 		/// <param name="freq">周波数</param>
 		/// <param name="data">周波数特性グラフならdb.位相ならdeg.</param>
 		private void Hosei(double freq,double data){
-			double datanomalus = data;	//一旦コピー
+			double corrected;
 			double minusfreq = -1;	//マイナスにしておく
 			double minusdata = 0;
 			double plusfreq  = -1;
@@ -106,7 +106,7 @@ namespace Telmevik {
 			}
 
 		//値を補正する
-			datanomalus = 
+			corrected = 
 				data
 				- (plusdata - minusdata) / (plusfreq - minusfreq) * (freq - minusfreq) - minusdata - offset - offset_0db;
 
@@ -114,10 +114,10 @@ namespace Telmevik {
 			if (isphase) {
 				// Phase is folded into [-180, 180]; for example, 370 becomes 10 and -190 becomes
 				// 170.
-				for (;datanomalus > 180;datanomalus -= 360); 		//deg loop 180 sashihiku 
-				for (;datanomalus < -180;datanomalus += 360);  		//deg loop 180 tasu
+				for (;corrected > 180;corrected -= 360); 		//deg loop 180 sashihiku 
+				for (;corrected < -180;corrected += 360);  		//deg loop 180 tasu
 			}
-				wave.Add(new FreqResponseGraphData(freq,datanomalus));
+				wave.Add(new FreqResponseGraphData(freq,corrected));
 		}
 
 		/// <summary>
@@ -237,7 +237,6 @@ namespace Telmevik {
 		/// 現在の波形を補正値にする
 		/// </summary>
 		public void ConvertToCalibration() {
-			CalibrationData = new ArrayList();	//calをクリアして
 			CalibrationData = (ArrayList)org.Clone();	//orgをcalにコピー
 			// Copies references to the same points, so the phase unwrapping below also changes
 			// entries in org.

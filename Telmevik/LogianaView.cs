@@ -69,7 +69,7 @@ namespace Telmevik
             {
                 // Eight single-bit traces cover bits 0 to 7. The two wide traces that follow show
                 // the lower and upper 16-bit halves.
-                wavelist.Add(new TimeGraphWave(this, (long)(1 << i), 2));
+                wavelist.Add(new TimeGraphWave(this, 1 << i, 2));
             }
             wavelist.Add(new TimeGraphWave(this, 65535, 18, 100));
             wavelist.Add(new TimeGraphWave(this, (long)65535 << 16, 18, 100));
@@ -239,8 +239,8 @@ namespace Telmevik
         //プロパティ
         private void ToolStripMenuItem_property_Click(object sender, EventArgs e)
         {
-            TimeGraphWavePropertyForm f3 = new TimeGraphWavePropertyForm((TimeGraphWave)wavelist[cmenuWaveno]);
-            f3.ShowDialog();
+            TimeGraphWavePropertyForm propertyform = new TimeGraphWavePropertyForm((TimeGraphWave)wavelist[cmenuWaveno]);
+            propertyform.ShowDialog();
             WaveRefresh();
             UpdatePaint();
         }
@@ -262,14 +262,14 @@ namespace Telmevik
         {
             // The cursor is centred in the plot area, which is the visible width in samples
             // divided by 2.
-            sttime = (int)((TimeCursor)curlist[0]).time - (int)(((GraphWidth - wavex - 18) / multi) / 2d);
+            sttime = ((TimeCursor)curlist[0]).time - (int)(((GraphWidth - wavex - 18) / multi) / 2d);
             UpdatePaint();
         }
 
         //カーソルMに移動
         private void ToolStripMenuItem_mescursor_Click(object sender, EventArgs e)
         {
-            sttime = (int)((TimeCursor)curlist[1]).time - (int)(((GraphWidth - wavex - 18) / multi) / 2d);
+            sttime = ((TimeCursor)curlist[1]).time - (int)(((GraphWidth - wavex - 18) / multi) / 2d);
             UpdatePaint();
         }
 
@@ -371,7 +371,6 @@ namespace Telmevik
 
             while (true)
             {
-                data = 0;
                 data = Papilio.Fpga.FpgaRead(
                     Papilio.Fpga.memcontrol);
                 // A negative value is treated as a read failure and ends polling.

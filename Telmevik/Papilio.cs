@@ -116,7 +116,7 @@ namespace Telmevik
 			try {
 				// Number of empty polls allowed, about 100 ms at 1 ms each, before a timeout; it
 				// resets whenever data arrives.
-				int firstflag=100;
+				int pollsleft=100;
 				int offset=0;
 				// Rbytes of 0 means return only what is already buffered. With nothing pending it
 				// returns 0 at once.
@@ -128,10 +128,10 @@ namespace Telmevik
 						port.Read(RBuf, offset, readbytes);
 						offset+=readbytes;
 						Rbytes-=readbytes;
-						firstflag=100;
+						pollsleft=100;
 					}
 					else {
-						if(firstflag--==0) {
+						if(pollsleft--==0) {
 							mainf.LogPrint("\nPapilio.Read: Timeout   offset="+offset.ToString());
 							// A timeout closes the port, so the next TryOpen shows the port dialog
 							// again.
@@ -282,8 +282,7 @@ namespace Telmevik
 			Papilio.Fpga.FpgaWrite(Fpga.memcontrol,1);
 		}
 		public static int MemwriteStatus() {
-			int i=Papilio.Fpga.FpgaRead(Fpga.memcontrol, 1);
-			return i;
+			return Papilio.Fpga.FpgaRead(Fpga.memcontrol, 1);
 		}
 
 		public static void MemwriteSetting(int sel) {
