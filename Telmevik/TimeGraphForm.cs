@@ -778,7 +778,7 @@ namespace Telmevik
 			}
 			iscale = i;
 			divpix	  = (int) ( TimeScale.scaletbl[i].time/ticktime + 0.5);
-			nsubdiv   =         TimeScale.scaletbl[i].nsubdiv;;
+			nsubdiv   =         TimeScale.scaletbl[i].nsubdiv;
 			divtime   =         TimeScale.scaletbl[i].div;
 			timeunit  =         TimeScale.scaletbl[i].unit;
 			subdiv    =         TimeScale.scaletbl[i].subdiv;
